@@ -406,7 +406,7 @@ namespace Police_Snipers_
                     // reported only in debugging mode.
                     if (firstFBI)
                     {
-                        if (UtilClass.notifyNooseAuthorization)
+                        if (UtilClass.notifyFIBAuthorization)
                         {
                             UI.Notify(UtilClass.fibAuthorizeNotification); // FIB have been authorized.
                         }

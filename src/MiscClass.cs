@@ -401,11 +401,11 @@ namespace Police_Snipers_
                                             }
 
                                             // Stage 2 triggers at the stage-2 kill threshold times
-                                            // 5, counted in cop-kill units; it only ever sets 2
-                                            // here and never lowers it.
+                                            // 5, counted in cop-kill units; it raises the stage
+                                            // to at least 2 here and never lowers it.
                                             if (Main.wantedSeverity >= (UtilClass.stage2KillThreshold * copKillSeverity))
                                             {
-                                                DispatchStageUtil.dispatchStage = 2;
+                                                DispatchStageUtil.dispatchStage = Math.Max(DispatchStageUtil.dispatchStage, 2);
                                             }
                                         }
                                     }

@@ -440,6 +440,7 @@ namespace Police_Snipers_
                     UpdateStatusClass.vehicleArr.Add((vehicle, Game.GameTime));
                     UpdateStatusClass.armoredVehicleArr.Add(vehicle);
                     TotalSpawned += 1;
+                    timeStorage = Game.GameTime;
                     UnitCreationClass.amountSpawned++;
                     if (firstArmoredVehicle)
                     {

@@ -14,8 +14,6 @@ namespace Police_Snipers_
     using static UtilClass;
     using static UpdateStatusClass;
     using static Main;
-    using static SharedComponentsClass;
-    using static NPC_Patrol_Class;
 
     public class SANGHelicopterClass : Script
     {

@@ -402,8 +402,8 @@ namespace Police_Snipers_
                         JuggernautOccupant.CanSufferCriticalHits = false;
                         JuggernautOccupant.AlwaysDiesOnLowHealth = false;
 
-                        UtilClass.CallNative((Hash)0x26695EC767728D84, 1);
-                        UtilClass.CallNative((Hash)0x26695EC767728D84, 4);
+                        UtilClass.CallNative((Hash)0x26695EC767728D84, JuggernautOccupant, 1);
+                        UtilClass.CallNative((Hash)0x26695EC767728D84, JuggernautOccupant, 4);
 
                         JuggernautOccupant.IsFireProof = true;
                         UtilClass.CallNative(Hash.SET_PED_MIN_GROUND_TIME_FOR_STUNGUN, JuggernautOccupant, 0);

@@ -99,9 +99,9 @@ namespace Police_Snipers_
             Vector3 heliSpawnLocation = helicopterLocation + heliHeightModifier;
 
             // FindSpawnLocation returns Vector3.Zero on failure; since the height offset was
-            // already added, a failure shows up as exactly that offset, so the offset is
-            // subtracted to compare with zero.
-            if (heliSpawnLocation != Vector3.Zero - heliHeightModifier)
+            // already added, a failure shows up as exactly that offset, so the comparison
+            // includes the offset.
+            if (heliSpawnLocation != Vector3.Zero + heliHeightModifier)
             {
                 helicopter = World.CreateVehicle(UtilClass.RequestModel(heliHash), heliSpawnLocation, heading);
             }

@@ -31,7 +31,10 @@ namespace Police_Snipers_ {
         public static List<CombatBehaviorFlag> CaptainCombatBehaviorFlags;
         public static List<(CombatBehaviorFloat, float)> CaptainCombatFloats;
 
-        private static Vector3[] world_compass;
+        private static Vector3[] world_compass = {
+            new Vector3(0f, 1f, 0f), new Vector3(0.70710677f, 0.70710677f, 0f), new Vector3(1f, 0f, 0f), new Vector3(0.70710677f, -0.70710677f, 0f),
+            new Vector3(0f, -1f, 0f), new Vector3(-0.70710677f, -0.70710677f, 0f), new Vector3(-1f, 0f, 0f), new Vector3(-0.70710677f, 0.70710677f, 0f)
+        };
 
         public static WeaponComponent[] regularMagazines;
         public static WeaponComponent[] extendedMagazines;
@@ -183,8 +186,8 @@ namespace Police_Snipers_ {
         public const float slowRoadDistanceDeflator = 1.08026f;
         public const float solderToArmorRatio = 0.88067716f;
 
-        public static Model[] armored_vehicle_models;
-        public static WeaponHash[] explosive_weapon_hashes;
+        public static Model[] armored_vehicle_models = { "RHINO", "khanjali", "apc", "scarab", "scarab2", "insurgent", "insurgent2", "insurgent3", "barrage", "menacer" };
+        public static WeaponHash[] explosive_weapon_hashes = { WeaponHash.GrenadeLauncher, WeaponHash.HomingLauncher };
         public static VehicleHash[] roadblock_vehicle_hashes;
         public static Model[] roadblock_related_props;
 
@@ -194,12 +197,16 @@ namespace Police_Snipers_ {
             KeyDown += OnKeyDown;
             KeyUp += OnKeyUp;
 
+            debugLog = new StreamWriter(Path.Combine("scripts", "DispatchReworked.log")) { AutoFlush = true };
+            random = new Random();
+
             bool NoError = true;
-            ScriptSettings whitelistIni = ScriptSettings.Load("scripts\\DispatchReworked.ini");
+            string iniPath = Path.Combine("scripts", "DispatchReworked.ini");
+            ScriptSettings whitelistIni = ScriptSettings.Load(iniPath);
             ScalingRatio = whitelistIni.GetValue<float>("Dispatch Scaler", "ScalingRatio", 0.75f);
             // A ScalingRatio of exactly 69, or a missing file, counts as an error: every setting
             // below falls back to its built-in default.
-            if (ScalingRatio == 69f || !File.Exists("scripts\\DispatchReworked.ini")) {
+            if (ScalingRatio == 69f || !File.Exists(iniPath)) {
                 NoError = false;
                 ScalingRatio = 0.75f;
                 UI.Notify("~r~WARNING. DispatchReworked.ini cannot be found. Check if you have the file and the right name.");
@@ -439,7 +446,7 @@ namespace Police_Snipers_ {
 
         /// <summary>
         /// Unlike Random.Next, the upper bound is included: (1, 100) can return 100. If min exceeds
-        /// max, Random.Next throws. The shared random field must be assigned before the first call.
+        /// max, Random.Next throws. The shared random field is assigned when UtilClass starts.
         /// </summary>
         public static int GenerateInclusiveRandom(int min, int max) {
             int RandomInt = random.Next(min, max + 1);
@@ -478,9 +485,9 @@ namespace Police_Snipers_ {
         private static int linecount = 0;
         private static object _lastmsg;
         /// <summary>
-        /// debugLog must be opened before the first call. The millisecond value is inserted before
-        /// the last three characters of the timestamp text. The first call does not flush; every
-        /// later call does.
+        /// debugLog is opened when UtilClass starts, before the first call, and writes each line
+        /// through. The millisecond value is inserted before the last three characters of the
+        /// timestamp text.
         /// </summary>
         public static void Log(string text) {
             string currenttime = DateTime.Now.ToString();
@@ -539,7 +546,7 @@ namespace Police_Snipers_ {
          *      1 == Sidewalk Node
          *      3 == Water Node
          */
-        public static (Vector3 spawnPosition, float heading) FindSpawnLocation(Vector3 centerPos, Model model, float minimumDistance, float maxDistance, NodeType nodeType) {
+        public static (Vector3 spawnPosition, float heading) FindSpawnLocation(Vector3 centerPos, Model model, float minimumDistance, float maxDistance, NodeType nodeType = NodeType.Ground) {
             OutputArgument nodePosition = new OutputArgument();
             OutputArgument nodeHeading = new OutputArgument();
             OutputArgument roadFlags = new OutputArgument();
@@ -595,7 +602,7 @@ namespace Police_Snipers_ {
                     for (float z = random_distance; z <= calculateMaxDistance; z += 15.5f) {
                         Vector3 scannerVector = centerPos.Around(z);
 
-                        Vector3 nodePositionResult = nodePosition.GetResult<Vector3>();
+                        Vector3 nodePositionResult;
                         float zCoordinate;
                         if (nodeType == NodeType.Water) {
                             CallNative(Hash.GET_NTH_CLOSEST_VEHICLE_NODE,
@@ -608,6 +615,7 @@ namespace Police_Snipers_ {
                                 (int)nodeType,
                                 3f,
                                 0);
+                            nodePositionResult = nodePosition.GetResult<Vector3>();
                             zCoordinate = CallNative<float>(Hash.GET_HEADING_FROM_VECTOR_2D, (Game.Player.Character.Position.X - nodePositionResult.X), Game.Player.Character.Position.Y - nodePositionResult.Y);
                         }
                         else {
@@ -621,6 +629,7 @@ namespace Police_Snipers_ {
                                 (int)nodeType,
                                 3f,
                                 0);
+                            nodePositionResult = nodePosition.GetResult<Vector3>();
                             zCoordinate = nodeHeading.GetResult<float>();
                         }
                         float distance = nodePositionResult.DistanceTo(MiscClass.lastknownLocation);
@@ -685,8 +694,7 @@ namespace Police_Snipers_ {
                         Vector3 nodePositionResult = nodePosition.GetResult<Vector3>();
                         float nodeHeadingResult = nodeHeading.GetResult<float>();
                         // Two probes per compass entry, at 15 and 30 units. v / 2 is integer
-                        // division, so v = 0 and v = 1 share direction 0. world_compass must be
-                        // filled before this runs.
+                        // division, so v = 0 and v = 1 share direction 0.
                         for (int v = 0; v < world_compass.Length * 2; v++) {
                             int degree = (int)Math.Floor((float)(v / 2));
                             int distanceMultipler = 15 * (1 + (v % 2));
@@ -765,7 +773,7 @@ namespace Police_Snipers_ {
         /// <param name="type1">
         /// This field data specifices the type of unit to decipher between combat capabilities. The 2nd paramater is used to supplement different weaponry if needed.
         /// </param>
-        public static void SetPedCombatBehaviors(Ped ped, CombatInfoType type1, LoadoutType type2, bool disableFleeFromCombat, bool alwaysFight) {
+        public static void SetPedCombatBehaviors(Ped ped, CombatInfoType type1, LoadoutType type2, bool disableFleeFromCombat = true, bool alwaysFight = true) {
             CallNative(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 46, true);
             CallNative(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 17, false);
             CallNative(Hash.SET_PED_COMBAT_ATTRIBUTES, ped, 36, false);
