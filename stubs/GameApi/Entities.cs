@@ -438,10 +438,11 @@ namespace GTA
 
         public void LeaveVehicle(Vehicle vehicle, bool closeDoor) => LeaveVehicle(LeaveVehicleFlags.None);
 
+        /// <summary>The ped is out at once, and so idle.</summary>
         public void LeaveVehicle(LeaveVehicleFlags flags)
         {
             ped.LeaveVehicle();
-            Set("LeaveVehicle", null, ped.Position);
+            ClearAll();
         }
 
         public override string ToString() => Current == null ? "none" : Current + (Target == Game.Player.Character ? "(player)" : Target != null ? "(" + Target.Handle + ")" : "" + Destination);

@@ -168,8 +168,12 @@ namespace GTA.Native
                     return Car(0).Model.Info.TurretSeats.Contains(I(1));
                 case 0xFF059E1E4C01E63C: // GET_PED_TYPE
                     return P(0).pedType;
-                case 0xBB03C38DD3FB7FFD: // SET_PED_AS_COP
+                case 0xBB03C38DD3FB7FFD: // SET_PED_AS_COP: the game shows a cop with its police blip
                     P(0).pedType = 6;
+                    if (!P(0).CurrentBlip.Exists())
+                    {
+                        P(0).AddBlip().Sprite = BlipSprite.PoliceOfficer;
+                    }
                     return null;
                 case 0x3C606747B23E497B: // SET_PED_COMBAT_RANGE
                 case 0x4D9CA1009AFBD057: // SET_PED_COMBAT_MOVEMENT

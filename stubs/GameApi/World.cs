@@ -27,7 +27,8 @@ namespace GTA
         private static readonly (string name, float x0, float x1, float y0, float y1)[] zones =
         {
             ("OCEANA", SeaX, float.MaxValue, float.MinValue, float.MaxValue),
-            ("MTCHIL", float.MinValue, SeaX, 3000f, float.MaxValue),
+            ("MTCHIL", float.MinValue, SeaX, 5000f, float.MaxValue),
+            ("GREATC", float.MinValue, SeaX, 3000f, 5000f),
             ("ARMYB", -3000f, -1000f, 1000f, 3000f),
             ("SANDY", -1000f, SeaX, 1000f, 3000f),
             ("NOOSE", -3000f, -1000f, -1000f, 1000f),

@@ -149,10 +149,9 @@ namespace GameHost
             Game.GameTime += FrameTime;
             if (comeBackAt >= 0 && Game.GameTime >= comeBackAt)
             {
-                // Back from death or arrest: alive, no longer wanted, the screen fades in.
+                // Back from death or arrest: alive, and the screen fades in.
                 comeBackAt = -1;
                 Game.Player.Character.Health = Game.Player.Character.MaxHealth;
-                Game.Player.WantedLevel = 0;
                 Game.IsScreenFadedOut = false;
             }
             Raise(s =>
@@ -181,8 +180,10 @@ namespace GameHost
             }
         }
 
+        /// <summary>Death or arrest ends the wanted level, and the screen fades out.</summary>
         private static void FadeOut()
         {
+            Game.Player.WantedLevel = 0;
             Game.IsScreenFadedOut = true;
             comeBackAt = Game.GameTime + 4000;
         }
@@ -205,9 +206,11 @@ namespace GameHost
         private static void Status()
         {
             Ped me = Game.Player.Character;
-            Console.WriteLine("[status] time " + Game.GameTime + " player " + me.Position + " health " + me.Health + " wanted " + Game.Player.WantedLevel
+            Entity[] entities = World.Entities.Where(e => e != me).ToArray();
+            Console.WriteLine("[status] time " + Game.GameTime + ", " + entities.Length + " entities");
+            Console.WriteLine("[status] player " + me.Position + " health " + me.Health + " wanted " + Game.Player.WantedLevel
                 + " vehicle " + (me.CurrentVehicle?.Model.ToString() ?? "none"));
-            foreach (Entity e in World.Entities.Where(e => e != me))
+            foreach (Entity e in entities)
             {
                 string where = e is Ped p && p.CurrentVehicle != null ? " in " + p.CurrentVehicle.Handle + " seat " + p.SeatIndex : "";
                 string task = e is Ped ped ? " task " + ped.Task : "";

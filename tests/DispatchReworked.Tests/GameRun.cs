@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -8,52 +10,121 @@ using System.Text.RegularExpressions;
 namespace DispatchReworked.Tests
 {
     /// <summary>
-    /// One run of the game stand-in with the mod loaded, in a folder of its own, with a scenario
-    /// of host commands on stdin and, where given, settings changed in the shipped ini.
+    /// One run of the game stand-in with the mod loaded, as a child process in a folder of its
+    /// own, driven by host commands on stdin. Settings ("Section/Key=Value") change the shipped ini.
     /// </summary>
     internal sealed class GameRun
     {
-        public string Output;
-        public string Log;
+        private readonly string folder;
+        private readonly Process host;
+        private readonly BlockingCollection<string> pending = new BlockingCollection<string>();
+        private readonly List<string> seen = new List<string>();
 
-        public IEnumerable<string> Notices => Lines("[notify] ");
-
-        /// <summary>Settings are "Section/Key=Value"; a null ini removes the file.</summary>
-        public static GameRun Start(string scenario, params string[] settings) => Start(scenario, settings, false);
-
-        public static GameRun WithoutIni(string scenario) => Start(scenario, new string[0], true);
-
-        private static GameRun Start(string scenario, string[] settings, bool removeIni)
+        private GameRun(string[] settings, bool withIni)
         {
             string game = GameFolder();
-            string folder = Path.Combine(Path.GetTempPath(), "dispatch-" + Guid.NewGuid().ToString("N"));
+            folder = Path.Combine(Path.GetTempPath(), "dispatch-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "scripts"));
             foreach (string file in new[] { "GameHost.exe", "GameApi.dll", "scripts/DispatchReworked.dll" })
             {
                 File.Copy(Path.Combine(game, file), Path.Combine(folder, file));
             }
-            if (!removeIni)
+            if (withIni)
             {
                 File.WriteAllLines(Path.Combine(folder, "scripts/DispatchReworked.ini"), Edit(File.ReadAllLines(Path.Combine(game, "scripts/DispatchReworked.ini")), settings));
             }
-
-            var start = new ProcessStartInfo("mono", "GameHost.exe")
+            host = Process.Start(new ProcessStartInfo("mono", "GameHost.exe")
             {
                 WorkingDirectory = folder,
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
-            };
-            using (Process host = Process.Start(start))
+            });
+            host.OutputDataReceived += (sender, e) =>
             {
-                host.StandardInput.Write(scenario.Replace(";", "\n") + "\nquit\n");
-                host.StandardInput.Close();
-                var run = new GameRun { Output = host.StandardOutput.ReadToEnd() };
-                host.WaitForExit();
-                string log = Path.Combine(folder, "scripts/DispatchReworked.log");
-                run.Log = File.Exists(log) ? File.ReadAllText(log) : null;
-                Directory.Delete(folder, true);
-                return run;
+                if (e.Data == null)
+                {
+                    pending.CompleteAdding();
+                }
+                else
+                {
+                    pending.Add(e.Data);
+                }
+            };
+            host.BeginOutputReadLine();
+        }
+
+        public static GameRun Start(params string[] settings) => new GameRun(settings, true);
+
+        public static GameRun WithoutIni() => new GameRun(new string[0], false);
+
+        /// <summary>Starts a run, gives it the commands and finishes it.</summary>
+        public static GameRun Play(string commands, params string[] settings) => Start(settings).Do(commands).Finish();
+
+        /// <summary>Commands separated by ';'.</summary>
+        public GameRun Do(string commands)
+        {
+            host.StandardInput.Write(commands.Replace(";", "\n") + "\n");
+            host.StandardInput.Flush();
+            return this;
+        }
+
+        /// <summary>Every entity but the player, one "kind handle model (x, y, z) ..." line each.</summary>
+        public List<string> Status()
+        {
+            Do("status");
+            int count = -1;
+            var lines = new List<string>();
+            while (count < 0 || lines.Count < count + 1)
+            {
+                Assert(pending.TryTake(out string line, TimeSpan.FromSeconds(60)), "the host gave no status");
+                seen.Add(line);
+                var header = Regex.Match(line, @"^\[status\] time \d+, (\d+) entities");
+                if (header.Success)
+                {
+                    count = int.Parse(header.Groups[1].Value);
+                }
+                else if (count >= 0)
+                {
+                    lines.Add(line.Substring("[status] ".Length));
+                }
+            }
+            return lines.Skip(1).ToList();
+        }
+
+        public GameRun Finish()
+        {
+            host.StandardInput.WriteLine("quit");
+            host.StandardInput.Close();
+            Assert(host.WaitForExit(120000), "the host did not end");
+            host.WaitForExit();
+            seen.AddRange(pending.GetConsumingEnumerable());
+            string log = Path.Combine(folder, "scripts/DispatchReworked.log");
+            Log = File.Exists(log) ? File.ReadAllText(log) : null;
+            Directory.Delete(folder, true);
+            return this;
+        }
+
+        public string Log { get; private set; }
+
+        public string Output => string.Join("\n", seen);
+
+        public List<string> Notices => seen.Where(l => l.StartsWith("[notify] ")).Select(l => l.Substring(9)).ToList();
+
+        /// <summary>The position in a status line.</summary>
+        public static (float x, float y, float z) Position(string statusLine)
+        {
+            var m = Regex.Match(statusLine, @"\((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)");
+            return (Number(m.Groups[1].Value), Number(m.Groups[2].Value), Number(m.Groups[3].Value));
+        }
+
+        private static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+
+        private static void Assert(bool condition, string message)
+        {
+            if (!condition)
+            {
+                throw new TimeoutException(message);
             }
         }
 
@@ -83,15 +154,6 @@ namespace DispatchReworked.Tests
                 }
             }
             throw new DirectoryNotFoundException("bin/game with GameHost.exe: build stubs/GameHost first");
-        }
-
-        public IEnumerable<string> Lines(string prefix) => Output.Split('\n').Where(l => l.StartsWith(prefix)).Select(l => l.Substring(prefix.Length).TrimEnd('\r'));
-
-        /// <summary>The "[status]" lines of the status command given at the given place in the scenario (0 first).</summary>
-        public List<string> Status(int index = 0)
-        {
-            var blocks = Regex.Split(Output, @"(?=\[status\] time )").Where(b => b.StartsWith("[status] time ")).ToList();
-            return blocks[index].Split('\n').Where(l => l.StartsWith("[status] ")).Select(l => l.Substring(9).TrimEnd('\r')).ToList();
         }
     }
 }

@@ -8,7 +8,7 @@ namespace DispatchReworked.Tests
         [Fact]
         public void LoadsWithTheShippedSettingsAndCreatesTheLog()
         {
-            GameRun run = GameRun.Start("wait 5000");
+            GameRun run = GameRun.Play("wait 5000");
 
             Assert.Contains("~g~Dispatch Reworked has successfully loaded.", run.Notices);
             Assert.DoesNotContain(run.Notices, n => n.Contains("WARNING"));
