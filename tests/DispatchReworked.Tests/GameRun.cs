@@ -89,8 +89,36 @@ namespace DispatchReworked.Tests
                     lines.Add(line.Substring("[status] ".Length));
                 }
             }
+            Player = lines[0];
             return lines.Skip(1).ToList();
         }
+
+        /// <summary>The player's line of the last status.</summary>
+        public string Player { get; private set; }
+
+        /// <summary>
+        /// Repeats the commands, with a status after each round, until the condition holds or
+        /// the rounds run out; returns the last status.
+        /// </summary>
+        public List<string> Until(string commands, Func<List<string>, bool> done, int rounds = 40)
+        {
+            List<string> status = Status();
+            for (int i = 0; i < rounds && !done(status); i++)
+            {
+                status = Do(commands).Status();
+            }
+            return status;
+        }
+
+        /// <summary>A value of the debug key's statistics notification (DebugModeOn must be set).</summary>
+        public int Stat(string name)
+        {
+            Do("key Y").Status();
+            string stats = Notices.Last(n => n.Contains("dispatchStage == "));
+            return int.Parse(Regex.Match(stats, Regex.Escape(name) + @" == (-?\d+)").Groups[1].Value);
+        }
+
+        public bool Noticed(string text) => Notices.Any(n => n.Contains(text));
 
         public GameRun Finish()
         {
