@@ -31,8 +31,6 @@ namespace DispatchReworked.Tests
             Assert.DoesNotContain(later, l => units.Contains(Handle(l)));
         }
 
-        private static string Handle(string statusLine) => statusLine.Split(' ')[1];
-
         [Fact]
         public void OutOfPursuitBlipsTurnShortRange()
         {
@@ -93,70 +91,5 @@ namespace DispatchReworked.Tests
         }
 
         private static string Handle(string statusLine) => statusLine.Split(' ')[1];
-
-        [Fact]
-        public void OutOfPursuitBlipsTurnShortRange()
-        {
-            GameRun run = GameRun.Start().Do("wanted 4");
-            run.Until(MakeRoom, s => s.Any(l => l.Contains("Sniper\"")));
-            var status = run.Do("wanted 0;wait 2000").Status();
-            run.Finish();
-
-            Assert.Contains(status, l => Regex.IsMatch(l, @" blip 406/\d+ "".+ Sniper"" .* task WanderAround"));
-        }
-
-        [Fact]
-        public void UnitsChaseAttackAndStandDown()
-        {
-            GameRun run = GameRun.Start().Do("wanted 5");
-            var chase = run.Until(MakeRoom, s => s.Any(l => l.Contains("\"NOOSE Helicopter\"")));
-            string heli = chase.First(l => l.Contains("\"NOOSE Helicopter\"")).Split(' ')[1];
-            string Pilot(System.Collections.Generic.List<string> s) => s.Single(l => l.EndsWith(" in " + heli + " seat Driver"));
-
-            Assert.Contains(" task HeliMission(player) ", Pilot(chase));
-            Assert.Contains(chase, l => l.EndsWith(" in " + heli + " seat Passenger") && l.Contains(" task FightAgainst(player) "));
-            Assert.Contains(chase, l => l.Contains(" task VehicleChase(player) in "));
-
-            var standDown = run.Do("wanted 0;wait 1000").Status();
-            run.Finish();
-            Assert.Contains(" task FleeFrom(player) ", Pilot(standDown));
-            Assert.DoesNotContain(standDown, l => l.Contains("FightAgainst") || l.Contains("VehicleChase"));
-        }
-
-        [Fact]
-        public void OnFootUnitsSearchWhereThePlayerWasLastSeen()
-        {
-            GameRun run = GameRun.Start().Do("wanted 2;wait 1000;kill S_M_Y_Cop_01;kill S_M_Y_Cop_01;kill S_M_Y_Cop_01");
-            var status = run.Until("wait 5000", s => s.Any(l => l.Contains("\"K9 Officer\"")));
-            string officer = status.Single(l => l.Contains("\"K9 Officer\""));
-            string dog = status.Single(l => l.Contains("\"K9 Dog\"")).Split(' ')[1];
-
-            // With the handler dead the dog gets out; the police then lose sight of the player.
-            var search = run.Do("kill " + officer.Split(' ')[2] + ";grey on;wait 1000;goto 0 -700 0;wait 2000").Status();
-            run.Finish();
-            Assert.Matches(@" task (RunTo|GoTo)\(0, 0, 0\)$", search.Single(l => l.StartsWith("ped " + dog + " ")));
-        }
-
-        [Fact]
-        public void DeathClearsAllUnits()
-        {
-            GameRun run = GameRun.Start().Do("wanted 4");
-            run.Until("wait 5000", s => s.Count(l => l.StartsWith("ped") && !l.Contains("health 0")) >= 8);
-            var status = run.Do("die;wait 500").Status();
-            run.Finish();
-
-            Assert.DoesNotContain(status, l => l.StartsWith("ped") && !l.Contains("health 0"));
-        }
-
-        [Fact]
-        public void ArrestClearsAllUnits()
-        {
-            GameRun run = GameRun.Start().Do("wanted 4");
-            run.Until("wait 5000", s => s.Count(l => l.StartsWith("ped") && !l.Contains("health 0")) >= 8);
-            var status = run.Do("arrest;wait 500").Status();
-            run.Finish();
-
-            Assert.DoesNotContain(status, l => l.StartsWith("ped") && !l.Contains("health 0"));
-        }
     }
 }
