@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -13,18 +15,18 @@ namespace DispatchReworked.Tests
         public void KilledAndFarUnitsAreDroppedAndBlipsRestyled()
         {
             GameRun run = GameRun.Start().Do("wanted 4");
-            run.Until(MakeRoom, s => s.Any(l => l.Contains(" blip 432/")));
+            run.Until(MakeRoom, s => s.Any(IsSniper));
             // Sent as police snipers, restyled as federal ones at stage 4.
             var status = run.Do("wait 500").Status();
             Assert.Contains(status, l => l.Contains(" blip 432/53 \"Federal Sniper\" "));
 
-            string model = status.First(l => l.Contains(" blip 432/")).Split(' ')[2];
+            string model = status.First(IsSniper).Split(' ')[2];
             var alive = status.Where(l => l.Split(' ')[2] == model && !l.Contains(" health 0 ")).Select(Handle).ToList();
             var dead = run.Do("kill " + model + ";wait 1000").Status().Where(l => alive.Contains(Handle(l)) && l.Contains(" health 0 ")).ToList();
             Assert.Single(dead);
             Assert.Contains(" blip none ", dead[0]);
 
-            var units = run.Status().Where(l => !l.Contains("blip none")).Select(Handle).ToList();
+            var units = run.Until("wait 5000", s => s.Any(l => l.StartsWith("ped") && !l.Contains(" health 0 "))).Where(l => !l.Contains(" health 0 ")).Select(Handle).ToList();
             var later = run.Do("goto 0 -2600 0;wait 10000").Status();
             run.Finish();
             Assert.NotEmpty(units);
@@ -32,32 +34,38 @@ namespace DispatchReworked.Tests
         }
 
         [Fact]
-        public void OutOfPursuitBlipsTurnShortRange()
+        public void UnitsChaseAndAttackWhileWantedAndStandDownAfter()
         {
             GameRun run = GameRun.Start().Do("wanted 4");
-            run.Until(MakeRoom, s => s.Any(l => l.Contains("Sniper\"")));
-            var status = run.Do("wanted 0;wait 2000").Status();
-            run.Finish();
+            run.Until(MakeRoom, s => s.Any(IsSniper) && s.Any(l => l.Contains(" task VehicleChase(player) in ")));
+            // Units are first tasked at the task pass after the one they came in.
+            var pursuit = run.Do("wait 500").Status();
+            Assert.Contains(" task FightAgainst(player)", pursuit.First(IsSniper));
+            Assert.Contains(pursuit, l => l.Contains(" task VehicleChase(player) in ") && l.EndsWith(" seat Driver"));
 
-            Assert.Contains(status, l => Regex.IsMatch(l, @" blip 406/\d+ "".+ Sniper"" .* task WanderAround"));
+            var after = run.Do("wanted 0;wait 2000").Status();
+            run.Finish();
+            Assert.DoesNotContain(after, l => l.Contains("FightAgainst") || l.Contains("VehicleChase"));
+            // Snipers stay about, wandering, with a short-range blip.
+            Assert.Contains(after, l => Regex.IsMatch(l, @" blip 406/\d+ "".+ Sniper"" .* task WanderAround"));
         }
 
         [Fact]
-        public void UnitsChaseAttackAndStandDown()
+        public void HelicoptersFlyAMissionAtThePlayerAndLeaveAfter()
         {
-            GameRun run = GameRun.Start().Do("wanted 5");
-            var chase = run.Until(MakeRoom, s => s.Any(l => l.Contains("\"NOOSE Helicopter\"")));
-            string heli = chase.First(l => l.Contains("\"NOOSE Helicopter\"")).Split(' ')[1];
-            string Pilot(System.Collections.Generic.List<string> s) => s.Single(l => l.EndsWith(" in " + heli + " seat Driver"));
+            GameRun run = GameRun.Start().Do("wanted 4");
+            bool HeliHere(string l) => l.Contains("\"NOOSE Helicopter\"") && Math.Abs(GameRun.Position(l).x) + Math.Abs(GameRun.Position(l).y) < 700;
+            run.Until(MakeRoom, s => s.Any(HeliHere), 100);
+            var pursuit = run.Do("wait 500").Status();
+            string heli = Handle(pursuit.First(HeliHere));
+            string Pilot(List<string> s) => s.Single(l => l.EndsWith(" in " + heli + " seat Driver"));
 
-            Assert.Contains(" task HeliMission(player) ", Pilot(chase));
-            Assert.Contains(chase, l => l.EndsWith(" in " + heli + " seat Passenger") && l.Contains(" task FightAgainst(player) "));
-            Assert.Contains(chase, l => l.Contains(" task VehicleChase(player) in "));
+            Assert.Contains(" task HeliMission(player) ", Pilot(pursuit));
+            Assert.Contains(pursuit, l => l.EndsWith(" in " + heli + " seat Passenger") && l.Contains(" task FightAgainst(player) "));
 
-            var standDown = run.Do("wanted 0;wait 1000").Status();
+            var after = run.Do("wanted 0;wait 1000").Status();
             run.Finish();
-            Assert.Contains(" task FleeFrom(player) ", Pilot(standDown));
-            Assert.DoesNotContain(standDown, l => l.Contains("FightAgainst") || l.Contains("VehicleChase"));
+            Assert.Contains(" task FleeFrom(player) ", Pilot(after));
         }
 
         [Fact]
@@ -66,12 +74,14 @@ namespace DispatchReworked.Tests
             GameRun run = GameRun.Start().Do("wanted 2;wait 1000;kill S_M_Y_Cop_01;kill S_M_Y_Cop_01;kill S_M_Y_Cop_01");
             var status = run.Until("wait 5000", s => s.Any(l => l.Contains("\"K9 Officer\"")));
             string officer = status.Single(l => l.Contains("\"K9 Officer\""));
-            string dog = status.Single(l => l.Contains("\"K9 Dog\"")).Split(' ')[1];
+            string dog = Handle(status.Single(l => l.Contains("\"K9 Dog\"")));
+            var (x, y, _) = GameRun.Position(officer);
+            string seen = FormattableString.Invariant($"{x / 2} {y / 2} 0");
 
-            // With the handler dead the dog gets out; the police then lose sight of the player.
-            var search = run.Do("kill " + officer.Split(' ')[2] + ";grey on;wait 1000;goto 0 -700 0;wait 2000").Status();
+            // The player is last seen halfway to the unit. With its handler dead the dog gets out.
+            var search = run.Do("goto " + seen + ";wait 1000;kill " + officer.Split(' ')[2] + ";grey on;goto 0 -700 0;wait 1000").Status();
             run.Finish();
-            Assert.Matches(@" task (RunTo|GoTo)\(0, 0, 0\)$", search.Single(l => l.StartsWith("ped " + dog + " ")));
+            Assert.EndsWith(" task RunTo(" + seen.Replace(" ", ", ") + ")", search.Single(l => Handle(l) == dog));
         }
 
         [Fact]
@@ -91,5 +101,7 @@ namespace DispatchReworked.Tests
         }
 
         private static string Handle(string statusLine) => statusLine.Split(' ')[1];
+
+        private static bool IsSniper(string statusLine) => statusLine.Contains(" blip 432/") && !statusLine.Contains(" health 0 ");
     }
 }
