@@ -144,7 +144,6 @@ namespace GTA
         public bool IsShortRange { get; set; }
         public int Alpha { get; set; } = 255;
         public int Rotation { get; set; }
-        internal int Display = 2;
 
         public bool Exists() => owner != null && owner.blip == this;
 
@@ -156,21 +155,14 @@ namespace GTA
             }
         }
 
-        public override string ToString() => Exists() ? (int)Sprite + "/" + (int)Color + " \"" + Name + "\"" : "none";
+        public override string ToString() => Exists() ? (int)Sprite + "/" + (int)Color + " \"" + Name + "\"" + (IsShortRange ? " short-range" : "") : "none";
     }
 
     public sealed class PedGroup
     {
-        internal readonly List<Ped> Members = new List<Ped>();
-
         public FormationType FormationType { get; set; }
 
-        public void Add(Ped ped, bool leader)
-        {
-            ped.group?.Members.Remove(ped);
-            Members.Insert(leader ? 0 : Members.Count, ped);
-            ped.group = this;
-        }
+        public void Add(Ped ped, bool leader) => ped.group = this;
     }
 
     public sealed class Ped : Entity
@@ -294,7 +286,6 @@ namespace GTA
         public override void Delete()
         {
             LeaveVehicle();
-            group?.Members.Remove(this);
             base.Delete();
         }
     }
@@ -329,7 +320,6 @@ namespace GTA
         public VehicleColor SecondaryColor { get; set; }
         public VehicleWindowTint WindowTint { get; set; }
         public NumberPlateType NumberPlateType { get; set; }
-        internal readonly Dictionary<VehicleMod, int> Mods = new Dictionary<VehicleMod, int>();
         internal bool IsInWater => World.IsWater(Position) && Position.Z < 1f;
 
         public bool IsSeatFree(VehicleSeat seat) => GetPedOnSeat(seat) == null;
@@ -356,6 +346,7 @@ namespace GTA
             EngineHealth = PetrolTankHealth = 1000f;
         }
 
+        // Washing and mods change nothing that this stand-in shows.
         public void Wash()
         {
         }
@@ -364,9 +355,13 @@ namespace GTA
         {
         }
 
-        public void SetMod(VehicleMod mod, int index, bool variations) => Mods[mod] = index;
+        public void SetMod(VehicleMod mod, int index, bool variations)
+        {
+        }
 
-        public void ToggleMod(VehicleToggleMod mod, bool on) => Mods[(VehicleMod)mod] = on ? 1 : 0;
+        public void ToggleMod(VehicleToggleMod mod, bool on)
+        {
+        }
 
         public void Explode()
         {

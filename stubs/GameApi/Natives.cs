@@ -216,9 +216,6 @@ namespace GTA.Native
                 case 0xD966D51AA5B28BB9: // GIVE_WEAPON_COMPONENT_TO_PED (ped, weapon, component)
                     P(0).Weapons.Find(unchecked((WeaponHash)I(1)))?.SetComponent(unchecked((WeaponComponent)I(2)), true);
                     return null;
-                case 0x9029B2F3DA924928: // SET_BLIP_DISPLAY
-                    ((Blip)a[0].Value).Display = I(1);
-                    return null;
                 case 0x6EA47DAE7FAD0EED: // REQUEST_ANIM_SET
                     loadedAnimSets.Add((string)a[0].Value);
                     return null;

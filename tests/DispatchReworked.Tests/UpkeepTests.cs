@@ -47,7 +47,7 @@ namespace DispatchReworked.Tests
             run.Finish();
             Assert.DoesNotContain(after, l => l.Contains("FightAgainst") || l.Contains("VehicleChase"));
             // Snipers stay about, wandering, with a short-range blip.
-            Assert.Contains(after, l => Regex.IsMatch(l, @" blip 406/\d+ "".+ Sniper"" .* task WanderAround"));
+            Assert.Contains(after, l => Regex.IsMatch(l, @" blip 406/\d+ "".+ Sniper"" short-range .* task WanderAround"));
         }
 
         [Fact]
