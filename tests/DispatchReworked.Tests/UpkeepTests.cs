@@ -54,10 +54,11 @@ namespace DispatchReworked.Tests
         public void HelicoptersFlyAMissionAtThePlayerAndLeaveAfter()
         {
             GameRun run = GameRun.Start().Do("wanted 4");
-            bool HeliHere(string l) => l.Contains("\"NOOSE Helicopter\"") && Math.Abs(GameRun.Position(l).x) + Math.Abs(GameRun.Position(l).y) < 700;
-            run.Until(MakeRoom, s => s.Any(HeliHere), 100);
-            var pursuit = run.Do("wait 500").Status();
-            string heli = Handle(pursuit.First(HeliHere));
+            bool IsHeli(string l) => l.Contains("\"NOOSE Helicopter\"");
+            // Units do not move in the stand-in: the player goes under the helicopter, where it stays in sight.
+            string found = run.Until(MakeRoom, s => s.Any(IsHeli), 100).First(IsHeli), heli = Handle(found);
+            var (x, y, _) = GameRun.Position(found);
+            var pursuit = run.Do(FormattableString.Invariant($"goto {x} {y} 0;wait 500")).Status();
             string Pilot(List<string> s) => s.Single(l => l.EndsWith(" in " + heli + " seat Driver"));
 
             Assert.Contains(" task HeliMission(player) ", Pilot(pursuit));
