@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Windows.Forms;
 using GTA;
 using GTA.Native;
 
@@ -51,8 +50,6 @@ namespace Police_Snipers_
         public JurisdictionClass()
         {
             Tick += OnTick;
-            KeyDown += OnKeyDown;
-            KeyUp += OnKeyUp;
         }
 
         public void OnTick(object sender, EventArgs e)
@@ -66,14 +63,6 @@ namespace Police_Snipers_
             }
         }
 
-        public void OnKeyUp(object sender, KeyEventArgs e)
-        {
-        }
-
-        public void OnKeyDown(object sender, KeyEventArgs e)
-        {
-        }
-
         /// <summary>
         /// Runs once a dispatch cycle. A change to a named jurisdiction is announced when
         /// NotifyWhenJurisdictionChanges is on.
@@ -83,15 +72,11 @@ namespace Police_Snipers_
             string zone = UtilClass.CallNative<string>(Hash.GET_NAME_OF_ZONE, MiscClass.lastknownLocation.X, MiscClass.lastknownLocation.Y, MiscClass.lastknownLocation.Z);
             var found = jurisdictions.FirstOrDefault(j => j.zones.Contains(zone));
 
-            if (found.name == null)
+            lawEnforcementJurisdiction = found.zones ?? new string[0];
+            string name = found.name ?? "";
+            if (name != jurisdictionName)
             {
-                found = ("", new string[0]);
-            }
-
-            lawEnforcementJurisdiction = found.zones;
-            if (found.name != jurisdictionName)
-            {
-                jurisdictionName = found.name;
+                jurisdictionName = name;
                 if (UtilClass.notifyWhenJurisdictionChanges && jurisdictionName != "")
                 {
                     UI.Notify("~b~You have entered the ~y~" + jurisdictionName + "~b~.");
