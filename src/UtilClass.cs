@@ -187,7 +187,10 @@ namespace Police_Snipers_ {
         public const float solderToArmorRatio = 0.88067716f;
 
         public static Model[] armored_vehicle_models = { "RHINO", "khanjali", "apc", "scarab", "scarab2", "insurgent", "insurgent2", "insurgent3", "barrage", "menacer" };
-        public static WeaponHash[] explosive_weapon_hashes = { WeaponHash.GrenadeLauncher, WeaponHash.HomingLauncher };
+        public static WeaponHash[] explosive_weapon_hashes = {
+            WeaponHash.RPG, WeaponHash.GrenadeLauncher, WeaponHash.CompactGrenadeLauncher, WeaponHash.HomingLauncher, WeaponHash.Firework, WeaponHash.Railgun,
+            WeaponHash.Grenade, WeaponHash.StickyBomb, WeaponHash.PipeBomb, WeaponHash.ProximityMine
+        };
         public static VehicleHash[] roadblock_vehicle_hashes;
         public static Model[] roadblock_related_props;
 

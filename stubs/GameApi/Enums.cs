@@ -74,7 +74,10 @@ namespace GTA
         CarbineRifle = 0x83BF0278,
         CarbineRifleMk2 = 0xFAD1F1C9,
         CombatMG = 0x7FD62962,
+        CompactGrenadeLauncher = 0x0781FE4A,
+        Firework = 0x7F7497E5,
         Flashlight = 0x8BB05FD7,
+        Grenade = 0x93E220BD,
         GrenadeLauncher = 0xA284510B,
         HomingLauncher = 0x63AB0442,
         Knife = 0x99B507EA,
@@ -82,8 +85,13 @@ namespace GTA
         MiniSMG = 0xBD248B55,
         Nightstick = 0x678B81B1,
         Parachute = 0xFBAB5776,
+        PipeBomb = 0xBA45E8B8,
+        ProximityMine = 0xAB564B93,
+        Railgun = 0x6D544C99,
+        RPG = 0xB1CA77B1,
         SMGMk2 = 0x78A97CD0,
         SpecialCarbine = 0xC0A3098D,
+        StickyBomb = 0x2C3731D9,
         Unarmed = 0xA2719263
     }
 

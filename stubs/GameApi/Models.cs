@@ -68,7 +68,8 @@ shotgun : weapon_pumpshotgun weapon_pumpshotgun_mk2 weapon_sawnoffshotgun weapon
 sniper : weapon_sniperrifle weapon_heavysniper weapon_heavysniper_mk2 weapon_marksmanrifle weapon_marksmanrifle_mk2
 rifle : weapon_carbinerifle weapon_carbinerifle_mk2 weapon_specialcarbine weapon_specialcarbine_mk2 weapon_assaultrifle weapon_assaultrifle_mk2 weapon_advancedrifle weapon_bullpuprifle weapon_bullpuprifle_mk2 weapon_militaryrifle weapon_heavyrifle
 mg : weapon_mg weapon_combatmg weapon_combatmg_mk2
-heavy : weapon_grenadelauncher weapon_hominglauncher weapon_rpg weapon_minigun";
+thrown : weapon_grenade weapon_stickybomb weapon_pipebomb weapon_proxmine
+heavy : weapon_grenadelauncher weapon_compactlauncher weapon_hominglauncher weapon_rpg weapon_firework weapon_railgun weapon_minigun";
 
         private static readonly Dictionary<uint, Info> models = new Dictionary<uint, Info>();
         private static readonly Dictionary<uint, (string name, WeaponGroup group, int rank)> weapons = new Dictionary<uint, (string, WeaponGroup, int)>();
