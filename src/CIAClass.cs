@@ -164,7 +164,7 @@ namespace Police_Snipers_
                 // the vehicle, so partial squads never reach the police or agent lists.
                 if (car.Occupants.Length == 4)
                 {
-                    PedGroup group = car.Driver.CurrentPedGroup;
+                    PedGroup group = new PedGroup();
                     int randomHandgunModelIndex = GenerateInclusiveRandom(0, HandgunModels.Length - 1);
                     foreach (Ped ped in car.Occupants)
                     {
@@ -297,8 +297,7 @@ namespace Police_Snipers_
                         ped.Weapons.Select(ped.Weapons.BestWeapon.Hash, true);
 
 
-                        // Peds created in the same car can already share the driver's group. The
-                        // check avoids adding a ped twice and re-setting its leader.
+                        // The check avoids adding a ped twice and re-setting its leader.
                         if (ped.CurrentPedGroup != group)
                         {
 

@@ -1007,7 +1007,7 @@ namespace Police_Snipers_
 			{
 				UtilClass.CallNative(Hash.ENABLE_DISPATCH_SERVICE, 1, true);
 				UtilClass.CallNative(Hash.ENABLE_DISPATCH_SERVICE, 7, true);
-				UtilClass.CallNative(Hash.ENABLE_DISPATCH_SERVICE, 4, false);
+				UtilClass.CallNative(Hash.ENABLE_DISPATCH_SERVICE, 4, true);
 
 
 			}
@@ -1708,9 +1708,9 @@ namespace Police_Snipers_
                 SANGJuggernautClass.SpawnChance = (int)Math.Min(SANGJuggernautClass.SpawnChance + (Main.wantedSeverity - UtilClass.stage7KillThreshold * 5) * 0.1f, 45);
 
 
-                // The factor is cast to int before multiplying, so MaxTeams is multiplied by 0
-                // below about 154 excess points and by 1 above that.
-                SANGJuggernautClass.MaxTeams *= (int)Math.Min((Main.wantedSeverity - UtilClass.stage7KillThreshold * 5) * 0.0065f, 1.4f);
+                // The factor grows with the excess points up to 1.4, and the scaled cap is
+                // rounded up.
+                SANGJuggernautClass.MaxTeams = (int)Math.Ceiling(SANGJuggernautClass.MaxTeams * Math.Min((Main.wantedSeverity - UtilClass.stage7KillThreshold * 5) * 0.0065f, 1.4f));
 
 
                 if (MiscClass.usingExplosiveWeapondary)
@@ -1751,9 +1751,9 @@ namespace Police_Snipers_
                 SANGArmoredVehicleClass.SpawnChance = (int)Math.Min(SANGArmoredVehicleClass.SpawnChance + (Main.wantedSeverity - UtilClass.stage7KillThreshold * 5) * 0.2f, 40);
 
 
-                // As with juggernauts, the cast makes the factor 0 or 1. It becomes 1 at about 134
-                // excess points.
-                SANGArmoredVehicleClass.MaxVehicles *= (int)Math.Min((Main.wantedSeverity - UtilClass.stage7KillThreshold * 5) * 0.0075f, 1.75f);
+                // As with juggernauts, the factor grows up to 1.75 and the scaled cap is rounded
+                // up.
+                SANGArmoredVehicleClass.MaxVehicles = (int)Math.Ceiling(SANGArmoredVehicleClass.MaxVehicles * Math.Min((Main.wantedSeverity - UtilClass.stage7KillThreshold * 5) * 0.0075f, 1.75f));
                 
 
                 if (MiscClass.usingExplosiveWeapondary)

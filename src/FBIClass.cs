@@ -164,9 +164,9 @@ namespace Police_Snipers_
                 // agents and the vehicle.
                 if (veh.Occupants.Length == 4)
                 {
-                    // Everyone joins the driver's group. The driver is added as the leader and the
+                    // Everyone joins a new group. The driver is added as the leader and the
                     // formation is set to Line.
-                    PedGroup agencyGroup = veh.Driver.CurrentPedGroup;
+                    PedGroup agencyGroup = new PedGroup();
 
                     // The handgun is chosen once per vehicle, so all agents in a team carry the
                     // same handgun. The primary weapons are chosen separately for each agent.

@@ -327,9 +327,9 @@ namespace Police_Snipers_
                     //We're ready to make some changes to the cop.
                     if (cop != null && cop.Exists())
                     {
-                        // The group is read from the car's driver seat. The checks below only add
-                        // the officer or dog when their current group differs.
-                        PedGroup copGroup = car.Driver.CurrentPedGroup;
+                        // A new group for the unit. The checks below only add the officer or dog
+                        // when their current group differs.
+                        PedGroup copGroup = new PedGroup();
 
                         CallNative((Hash)0xBB03C38DD3FB7FFD, new InputArgument[] { cop, true });
                         if (cop.IsPersistent){ cop.MarkAsNoLongerNeeded(); }

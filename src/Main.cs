@@ -371,10 +371,10 @@ namespace Police_Snipers_
                             }
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
-                        // This message is the only trace of the failure. The exception details are
-                        // not logged.
+                        // The exception details go to the log file.
+                        UtilClass.Log("[ERROR] " + ex);
                         GTA.UI.Notify("~r~Unknown error with DispatchReworked.dll! Join the discord server for help on fixing the issue!");
                     }
                 }

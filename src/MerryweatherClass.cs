@@ -151,9 +151,9 @@ namespace Police_Snipers_
                 // the problem and deletes the crew and the vehicle.
                 if (vehicle.Occupants.Length == vehicle.PassengerSeats + 1)
                 {
-                    // Reads the driver's group before the loop, so every occupant is compared
-                    // against and added to that same group.
-                    var group = vehicle.Driver.CurrentPedGroup;
+                    // A new group made before the loop, so every occupant is compared against
+                    // and added to that same group.
+                    var group = new PedGroup();
                     var random_gun_index_0 = UtilClass.GenerateInclusiveRandom(0, HandgunModels.Length - 1);
 
                     foreach (Ped occupants in vehicle.Occupants)

@@ -282,9 +282,9 @@ namespace Police_Snipers_
                 }
             }
 
-            // despawnCalculation is not clamped, so a large value can make despawnConstant and
-            // despawnDistance zero or negative.
-            float despawnConstant = 600f - despawnCalculation;
+            // despawnCalculation takes at most half of the base, so a player far from any road,
+            // or high above it, keeps a despawn distance that units can spawn within.
+            float despawnConstant = 600f - Math.Min(despawnCalculation, 300f);
             // Faster players push despawning further out: at 0 mph the factor is 1, at 125 mph it
             // is 2, so a 600 constant becomes 1200.
             despawnDistance = despawnConstant * ((playerCurrentSpeed + 125f) / 125f);
@@ -359,9 +359,8 @@ namespace Police_Snipers_
                                             }
                                         }
 
-                                        // The vehicle comparison checks killer, which only ever
-                                        // holds a ped, against the player's vehicle.
-                                        if (killer == Game.Player.Character || (Game.Player.Character.CurrentVehicle != null && Game.Player.Character.CurrentVehicle.Exists() && killer == Game.Player.Character.CurrentVehicle) || hostile_killer)
+                                        // A kill by the player's vehicle counts whoever drives it.
+                                        if (killer == Game.Player.Character || (Game.Player.Character.CurrentVehicle != null && Game.Player.Character.CurrentVehicle.Exists() && p.GetKiller() == Game.Player.Character.CurrentVehicle) || hostile_killer)
                                         {
                                             p.Money = 1; //is not virgin
 

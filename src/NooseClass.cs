@@ -247,15 +247,15 @@ namespace Police_Snipers_
                     }
                 }
 
-                // The team is kept only with exactly four occupants or a completely full vehicle.
-                // Any other count falls to the cleanup branch, which deletes the vehicle and its
-                // crew.
-                if (noose_vehicle.Occupants.Length == 4 ||
+                // The team is kept only with every usable seat filled or a completely full
+                // vehicle. Any other count falls to the cleanup branch, which deletes the vehicle
+                // and its crew.
+                if (noose_vehicle.Occupants.Length == usableSeats + 1 ||
                     noose_vehicle.Occupants.Length == noose_vehicle.PassengerSeats + 1)
                 {
-                    // The driver's existing group becomes the team group. Later members are added
-                    // to it, and the driver is set as leader.
-                    PedGroup noose_group = noose_vehicle.Driver.CurrentPedGroup;
+                    // A new group becomes the team group. The members are added to it, and the
+                    // driver is set as leader.
+                    PedGroup noose_group = new PedGroup();
                     // The handgun is rolled once per team, so every member carries the same
                     // sidearm.
                     int gun_num = UtilClass.GenerateInclusiveRandom(0, HandgunModels.Length - 1);
@@ -441,8 +441,7 @@ namespace Police_Snipers_
                         // the primary in hand rather than the sidearm, nightstick or flashlight
                         // given last.
                         noose_member.Weapons.Select(noose_member.Weapons.BestWeapon.Hash, true);
-                        // Members that the vehicle spawn already placed in the driver's group are
-                        // not re-added.
+                        // Members already in the team group are not re-added.
                         if (noose_member.CurrentPedGroup != noose_group)
                         {
                             if (noose_member.SeatIndex == VehicleSeat.Driver)

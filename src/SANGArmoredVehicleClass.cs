@@ -158,9 +158,8 @@ namespace Police_Snipers_
 
                 if (vehicle.Occupants.Length == vehicle.PassengerSeats + 1)
                 {
-                    // The driver's current group becomes the squad that every occupant joins
-                    // below.
-                    PedGroup pedGroup = vehicle.Driver.CurrentPedGroup;
+                    // A new group becomes the squad that every occupant joins below.
+                    PedGroup pedGroup = new PedGroup();
 
                     // Picked once outside the loop, so the whole crew gets the same handgun model.
                     int weaponShotgunHashIndex = UtilClass.GenerateInclusiveRandom(0, HandgunModels.Length - 1);

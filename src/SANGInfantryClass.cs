@@ -235,9 +235,9 @@ namespace Police_Snipers_
                 // the else branch and is deleted.
                 if (vehicle.Occupants.Length == vehicle.PassengerSeats + 1)
                 {
-                    // The driver's current group becomes the squad group, and the other occupants
-                    // are added to it below.
-                    PedGroup vehicle_group = vehicle.Driver.CurrentPedGroup;
+                    // A new group becomes the squad group, and the occupants are added to it
+                    // below.
+                    PedGroup vehicle_group = new PedGroup();
 
                     // One handgun index is drawn for the whole vehicle, so every member carries
                     // the same sidearm.
@@ -301,10 +301,9 @@ namespace Police_Snipers_
                         }
 
 
-                        // The bands overlap on one roll: values up to antiarmorChance give
-                        // anti-armor, values up to shotgunChance give a shotgun, and the rest give
-                        // the outside weapon. When shotgunChance is at or below antiarmorChance,
-                        // no shotguns are issued.
+                        // The bands follow each other on one roll: values up to antiarmorChance
+                        // give anti-armor, the next shotgunChance values give a shotgun, and the
+                        // rest give the outside weapon.
                         if (random_loadout <= antiarmorChance)
                         {
                             ped.Weapons.Give(anti_armor_weapon_models[combatant_anti_armor_integer], 20, true, true);
@@ -322,7 +321,7 @@ namespace Police_Snipers_
                             UtilClass.SetPedCombatBehaviors(ped, CombatInfoType.Army, LoadoutType.AntiArmor, true, true);
                             ped.FiringPattern = FiringPattern.BurstFire;
                         }
-                        else if (random_loadout <= shotgunChance)
+                        else if (random_loadout <= antiarmorChance + shotgunChance)
                         {
                             ped.Weapons.Give(shotgun_models[combatant_shotgun_integer], 500, true, true);
                             // These branches match exact ini strings; any other shotgun name only

@@ -214,11 +214,10 @@ namespace Police_Snipers_
                 // crew already created are deleted, so no partial squad remains in the world.
                 if (spawnedVehicle.Occupants.Length == 4)
                 {
-                    // The driver's group becomes the squad group that the other crew members join.
-                    PedGroup JuggernautGroup = spawnedVehicle.Driver.CurrentPedGroup;
-                    // One handgun is chosen per squad, so all four crew carry the same sidearm
-                    // model. The index comes from this class's list, but the handgun given below
-                    // is taken from SANGInfantryClass.HandgunModels.
+                    // A new group becomes the squad group that the crew members join.
+                    PedGroup JuggernautGroup = new PedGroup();
+                    // One handgun is chosen per squad from this class's list, so all four crew
+                    // carry the same sidearm model.
                     int random_handgun_index = UtilClass.GenerateInclusiveRandom(0, HandgunModels.Length - 1);
 
                     foreach (Ped JuggernautOccupant in spawnedVehicle.Occupants)
@@ -385,7 +384,7 @@ namespace Police_Snipers_
 
                         JuggernautOccupant.CanSwitchWeapons = true;
 
-                        JuggernautOccupant.Weapons.Give(SANGInfantryClass.HandgunModels[random_handgun_index], 300, true, true);
+                        JuggernautOccupant.Weapons.Give(HandgunModels[random_handgun_index], 300, true, true);
                         UtilClass.AdaptWeaponAttachments(JuggernautOccupant, 66, WeaponComponent.AtPiFlsh, WeaponComponent.AtPiSupp);
 
                         JuggernautOccupant.Weapons.Give(WeaponHash.Knife, 1, false, true);

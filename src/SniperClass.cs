@@ -196,7 +196,7 @@ namespace Police_Snipers_
                     sniperBlipColor = BlipColor.Blue;
                     sniperBlipName = "Police Sniper";
                 }
-                else if (DispatchStageUtil.dispatchStage == 5 || DispatchStageUtil.dispatchStage == 6 || !SANGInfantryClass.firstSANGInfantry) //federal
+                else if (DispatchStageUtil.dispatchStage == 5 || DispatchStageUtil.dispatchStage == 6 || SANGInfantryClass.firstSANGInfantry) //federal
                 {
                     // Provide weapon
                     int federalWeaponIndex = UtilClass.GenerateInclusiveRandom(0, federalSniperModels.Length - 1);

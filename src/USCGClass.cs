@@ -145,7 +145,7 @@ namespace Police_Snipers_
             {
                 // Seat index -1 is the driver seat, so the loop fills the driver and then
                 // passenger seats 0 through PassengerSeats-1, one ped per seat.
-                for (int i = -1; i < vehicle.PassengerSeats + 1; i++)
+                for (int i = -1; i < vehicle.PassengerSeats; i++)
                 {
                     PedHash peds = USCGPeds[USCGpedRandom.Next(0, USCGPeds.Length)];
 

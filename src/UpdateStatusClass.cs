@@ -805,12 +805,11 @@ namespace Police_Snipers_
 		/// </summary>
 		private static void ManageHeliWeps()
 		{
-			// The loop runs only when both the SWAT and the SANG helicopter lists are non-empty.
-			if (swatHelicopterArr.Count > 0 && sangHelicopterArr.Count > 0)
+			// The loop runs when either the SWAT or the SANG helicopter list is non-empty.
+			if (swatHelicopterArr.Count > 0 || sangHelicopterArr.Count > 0)
 			{
-				// One handgun index is drawn per pass and shared by every ped armed in it. The
-				// same index also selects from SANGInfantryClass.HandgunModels, so that array must
-				// be at least as long as NooseClass.HandgunModels.
+				// One NOOSE handgun index is drawn per pass and shared by every SWAT crew member
+				// armed in it; SANG crews draw theirs from SANGInfantryClass.HandgunModels.
 				int randomNumResult = UtilClass.GenerateInclusiveRandom(0, NooseClass.HandgunModels.Length - 1);
 
 				foreach (Ped p in policeArr.ToArray())
@@ -857,7 +856,7 @@ namespace Police_Snipers_
 							{
 								p.Money = 6;
 								p.CanSwitchWeapons = true;
-								p.Weapons.Give(SANGInfantryClass.HandgunModels[randomNumResult], 300, true, true);
+								p.Weapons.Give(SANGInfantryClass.HandgunModels[UtilClass.GenerateInclusiveRandom(0, SANGInfantryClass.HandgunModels.Length - 1)], 300, true, true);
 								UtilClass.AdaptWeaponAttachments(p, 66, unchecked((WeaponComponent)(-1023114086)), (WeaponComponent)(899381934));
 								p.Weapons.Give(unchecked((WeaponHash)(-1716189206)), 1, false, true);
 

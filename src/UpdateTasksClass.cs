@@ -117,6 +117,8 @@ namespace Police_Snipers_
         {
             if (policeArr.Count > 0)
             {
+                // Read once a pass, so every cop in the first pass without stars stands down.
+                bool standDown = !firstNotWanted;
                 // Iterates over a snapshot copy so that other code adding or removing cops from
                 // policeArr during this pass cannot invalidate the enumeration.
                 foreach (Ped cop in policeArr.ToArray())
@@ -890,7 +892,7 @@ namespace Police_Snipers_
                     {
                         // Used to avoid re-running this section - if the firstNotWanted has already been run, it doesn't run the script code
 
-                        if (!firstNotWanted)
+                        if (standDown)
                         {
                             // this code lets cops ignore you even if you break their line of sight
                             Game.Player.WantedLevel = 0;
@@ -927,7 +929,7 @@ namespace Police_Snipers_
                             cop.BlockPermanentEvents = false;
 
                             // resets the relationship between cops and the player if the player is not shooting...
-                            if (World.GetRelationshipBetweenGroups(Main.cop_hash_key, Game.Player.Character.RelationshipGroup) > Relationship.Pedestrians)
+                            if (World.GetRelationshipBetweenGroups(Main.cop_hash_key, Game.Player.Character.RelationshipGroup) > Relationship.Neutral)
                             {
                                 World.SetRelationshipBetweenGroups(Relationship.Pedestrians, Main.cop_hash_key, Game.Player.Character.RelationshipGroup);
                             }

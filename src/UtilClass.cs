@@ -1041,7 +1041,7 @@ namespace Police_Snipers_ {
             RaycastResult result = World.Raycast(origin, (origin + (dir * 200f)), IntersectOptions.Everything);
             Vector3 vector2 = result.HitCoords;
 
-            CallNative(Hash.DRAW_LINE, origin.X, origin.Y, origin.Z, vector2.X, vector2.Y, vector2.Z, 199, 14, 32, 1);
+            CallNative(Hash.DRAW_LINE, origin.X, origin.Y, origin.Z, vector2.X, vector2.Y, vector2.Z, 199, 14, 32, 255);
         }
     }
 }

@@ -160,9 +160,17 @@ namespace GTA
 
     public sealed class PedGroup
     {
+        internal Ped Leader;
+
         public FormationType FormationType { get; set; }
 
-        public void Add(Ped ped, bool leader) => ped.group = this;
+        public void Add(Ped ped, bool leader)
+        {
+            ped.group = this;
+            Leader = leader ? ped : Leader;
+        }
+
+        public override string ToString() => Leader?.Handle.ToString() ?? "no-leader";
     }
 
     public sealed class Ped : Entity
@@ -212,10 +220,10 @@ namespace GTA
         public Vehicle CurrentVehicle => vehicle;
         public VehicleSeat SeatIndex => seat;
 
-        /// <summary>The group the ped is in; a ped in none gets an empty group of its own.</summary>
+        /// <summary>The group the ped is in; null for a ped in none.</summary>
         public PedGroup CurrentPedGroup
         {
-            get => group ?? new PedGroup();
+            get => group;
             internal set => group = value;
         }
 

@@ -213,7 +213,7 @@ namespace GameHost
             foreach (Entity e in entities)
             {
                 string where = e is Ped p && p.CurrentVehicle != null ? " in " + p.CurrentVehicle.Handle + " seat " + p.SeatIndex : "";
-                string task = e is Ped ped ? " weapon " + (ped.Weapons.Current.Name ?? "none") + " task " + ped.Task : "";
+                string task = e is Ped ped ? " weapon " + (ped.Weapons.Current.Name ?? "none") + (ped.CurrentPedGroup != null ? " group " + ped.CurrentPedGroup : "") + " task " + ped.Task : "";
                 Console.WriteLine("[status] " + e.GetType().Name.ToLowerInvariant() + " " + e.Handle + " " + e.Model + " " + e.Position + " health " + e.Health
                     + " blip " + e.CurrentBlip + task + where);
             }

@@ -34,6 +34,27 @@ namespace DispatchReworked.Tests
         }
 
         [Fact]
+        public void HighAboveTheParkNearUnitsStay()
+        {
+            GameRun run = GameRun.Start().Do("goto 0 5500 0;wanted 4");
+            string car = run.Until("wait 5000", s => s.Any(l => l.StartsWith("vehicle"))).First(l => l.StartsWith("vehicle"));
+            var (x, y, _) = GameRun.Position(car);
+            // 160 above the park, 80 from the car across the block beside its road, which hides it.
+            if (y % 100 == 0)
+            {
+                y += 80;
+            }
+            else
+            {
+                x += 80;
+            }
+            var status = run.Do(FormattableString.Invariant($"goto {x} {y} 160;wait 8000")).Status();
+            run.Finish();
+
+            Assert.Contains(status, l => Handle(l) == Handle(car));
+        }
+
+        [Fact]
         public void UnitsChaseAndAttackWhileWantedAndStandDownAfter()
         {
             GameRun run = GameRun.Start().Do("wanted 4");
@@ -83,6 +104,21 @@ namespace DispatchReworked.Tests
             var search = run.Do("goto " + seen + ";wait 1000;kill " + officer.Split(' ')[2] + ";grey on;goto 0 -700 0;wait 1000").Status();
             run.Finish();
             Assert.EndsWith(" task RunTo(" + seen.Replace(" ", ", ") + ")", search.Single(l => Handle(l) == dog));
+        }
+
+        [Fact]
+        public void EveryUnitStandsDownWhenTheStarsGo()
+        {
+            GameRun run = GameRun.Start().Do("wanted 4;wait 5000;grey on");
+            // A sniper sent while the stars are greyed out searches.
+            var status = run.Until("wait 5000", s => s.Any(l => IsSniper(l) && Regex.IsMatch(l, " task (GoTo|GuardCurrentPosition)")));
+            string sniper = status.First(l => IsSniper(l) && Regex.IsMatch(l, " task (GoTo|GuardCurrentPosition)"));
+            var (x, y, _) = GameRun.Position(sniper);
+
+            // The player stands beside it, so it stays about.
+            var after = run.Do(FormattableString.Invariant($"goto {x} {y} 0;wanted 0;wait 500")).Status();
+            run.Finish();
+            Assert.Contains(" task WanderAround(", after.Single(l => Handle(l) == Handle(sniper)));
         }
 
         [Fact]
