@@ -46,7 +46,8 @@ namespace DispatchReworked.Tests
         public void TacticalTrucksWithNinePassengerSeatsMostlyComeWithFourLeftEmpty()
         {
             GameRun run = GameRun.Start("NOOSE/LocalCityVehicleModels=BARRACKS").Do("wanted 4");
-            var status = run.Until("wait 5000", s => s.Where(l => l.StartsWith("vehicle") && l.Contains(" BARRACKS ")).Any(truck => Crew(s, truck).Count == 6));
+            // Away and back: the trucks left behind despawn, and new ones come.
+            var status = run.Until("goto 1500 0 0;wait 5000;goto 0 0 0;wait 5000", s => s.Where(l => l.StartsWith("vehicle") && l.Contains(" BARRACKS ")).Any(truck => Crew(s, truck).Count == 6));
             run.Finish();
 
             Assert.Contains(status, l => l.StartsWith("vehicle") && l.Contains(" BARRACKS ") && Crew(status, l).Count == 6);

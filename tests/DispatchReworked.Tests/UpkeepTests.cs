@@ -109,7 +109,9 @@ namespace DispatchReworked.Tests
         [Fact]
         public void EveryUnitStandsDownWhenTheStarsGo()
         {
-            GameRun run = GameRun.Start().Do("wanted 4;wait 5000;grey on");
+            // Tactical teams and snipers alone, so a sniper always finds room.
+            GameRun run = GameRun.Start("FIB/EnableUnitSpawns=false", "IAA/EnableUnitSpawns=false", "Merryweather/EnableUnitSpawns=false", "NOOSE Helicopters/EnableUnitSpawns=false")
+                .Do("wanted 4;wait 5000;grey on");
             // A sniper sent while the stars are greyed out searches.
             var status = run.Until("wait 5000", s => s.Any(l => IsSniper(l) && Regex.IsMatch(l, " task (GoTo|GuardCurrentPosition)")));
             string sniper = status.First(l => IsSniper(l) && Regex.IsMatch(l, " task (GoTo|GuardCurrentPosition)"));
