@@ -167,7 +167,10 @@ namespace GTA
         public void Add(Ped ped, bool leader)
         {
             ped.group = this;
-            Leader = leader ? ped : Leader;
+            if (leader)
+            {
+                Leader = ped;
+            }
         }
 
         public override string ToString() => Leader?.Handle.ToString() ?? "no-leader";

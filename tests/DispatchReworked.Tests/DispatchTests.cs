@@ -46,11 +46,11 @@ namespace DispatchReworked.Tests
         public void TacticalTrucksWithNinePassengerSeatsMostlyComeWithFourLeftEmpty()
         {
             GameRun run = GameRun.Start("NOOSE/LocalCityVehicleModels=BARRACKS").Do("wanted 4");
-            // Away and back: the trucks left behind despawn, and new ones come.
-            var status = run.Until("goto 1500 0 0;wait 5000;goto 0 0 0;wait 5000", s => s.Where(l => l.StartsWith("vehicle") && l.Contains(" BARRACKS ")).Any(truck => Crew(s, truck).Count == 6));
+            bool Trimmed(List<string> s) => s.Any(l => l.StartsWith("vehicle") && l.Contains(" BARRACKS ") && Crew(s, l).Count == 6);
+            var status = run.Until(UpkeepTests.MakeRoom, Trimmed);
             run.Finish();
 
-            Assert.Contains(status, l => l.StartsWith("vehicle") && l.Contains(" BARRACKS ") && Crew(status, l).Count == 6);
+            Assert.True(Trimmed(status));
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace DispatchReworked.Tests
     public class UpkeepTests
     {
         /// <summary>Away and back: the units left behind despawn, and new ones come.</summary>
-        private const string MakeRoom = "goto 1500 0 0;wait 5000;goto 0 0 0;wait 5000";
+        internal const string MakeRoom = "goto 1500 0 0;wait 5000;goto 0 0 0;wait 5000";
 
         [Fact]
         public void KilledAndFarUnitsAreDroppedAndBlipsRestyled()
@@ -113,8 +113,8 @@ namespace DispatchReworked.Tests
             GameRun run = GameRun.Start("FIB/EnableUnitSpawns=false", "IAA/EnableUnitSpawns=false", "Merryweather/EnableUnitSpawns=false", "NOOSE Helicopters/EnableUnitSpawns=false")
                 .Do("wanted 4;wait 5000;grey on");
             // A sniper sent while the stars are greyed out searches.
-            var status = run.Until("wait 5000", s => s.Any(l => IsSniper(l) && Regex.IsMatch(l, " task (GoTo|GuardCurrentPosition)")));
-            string sniper = status.First(l => IsSniper(l) && Regex.IsMatch(l, " task (GoTo|GuardCurrentPosition)"));
+            bool Searching(string l) => IsSniper(l) && Regex.IsMatch(l, " task (GoTo|GuardCurrentPosition)");
+            string sniper = run.Until("wait 5000", s => s.Any(Searching)).First(Searching);
             var (x, y, _) = GameRun.Position(sniper);
 
             // The player stands beside it, so it stays about.
